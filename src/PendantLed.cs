@@ -1,0 +1,40 @@
+using Plugins;
+namespace VirtualPendant
+{
+/// <summary>
+/// Maps one status lamp to a single bit of a message and to the code that drives it.
+/// </summary>
+public class PendantLed {
+		public static bool StaticFlag;
+		public static int StaticNumber;
+		public static byte StaticByte;
+		private UCCNCplugin plugin;
+		private Communicator communicator;
+		private bool state;
+		private string name;
+		private int port;
+		private int code;
+		private int position;
+		private int byteIndex;
+		private int bitIndex;
+		private byte mask;
+		public PendantLed(string name, int port, int pressedCode, int position, UCCNCplugin plugin) {
+			this.name = name;
+			this.port = port;
+			code = pressedCode;
+			this.position = position;
+			this.plugin = plugin;
+
+			// The byte index and the bit-within-byte come from the same position, so the mask
+			// selects exactly one bit.
+			byteIndex = this.position / IntConstants.Get(3740);
+			bitIndex = this.position % IntConstants.Get(3744);
+			mask = (byte)(IntConstants.Get(3748) << (bitIndex & IntConstants.Get(3752)));
+		}
+		static PendantLed() {
+			StaticFlag = (IntConstants.Get(3756) != 0);
+			StaticNumber = IntConstants.Get(3760);
+			StaticByte = (byte)IntConstants.Get(3764);
+		}
+	}
+}

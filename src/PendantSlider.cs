@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using Plugins;
+namespace VirtualPendant
+{
+/// <summary>
+/// Same layout as PendantField, adding per-byte shifts and bit offsets plus an "updated" indicator
+/// bit.
+/// </summary>
+public class PendantSlider {
+		public static bool StaticFlag;
+		public static int StaticNumber;
+		public static byte StaticByte;
+		public enum SliderType : byte {
+			Int = 0,
+			Double = 1,
+			Other = 2,
+		}
+		private UCCNCplugin plugin;
+		private Communicator communicator;
+		private string name;
+		private int port;
+		private int byteLength;
+		private bool ignoreLeftPadding;
+		private SliderType endingByte;
+		private bool isLittleEndian;
+		private int multiplierLookupIndex;
+		private int startingBit;
+		private int intendedNumberOfBits;
+		private int totalBits;
+		private int signByteIndex;
+		private int signBitIndex;
+		private byte signMask;
+		private int dotByteIndex;
+		private int dotBitIndex;
+		private int dotByteCount;
+		private byte[] dotMasks;
+		private int dotShift;
+		private int[] dotBitOffsets;
+		private int numberByteIndex;
+		private int numberBitIndex;
+		private int numberByteCount;
+		private byte[] numberMasks;
+		private int numberShift;
+		private int[] numberBitOffsets;
+		private int updatedBitByteIndex;
+		private int updatedBitIndex;
+		private byte updatedBitMask;
+
+		public PendantSlider(string name, int port, int byteLength, bool ignoreLeftPadding, SliderType endingByte,
+		         bool isLittleEndian, int multiplierLookupIndex, int startingBit, int intendedNumberOfBits,
+		         UCCNCplugin plugin) {
+			this.name = name;
+			this.port = port;
+			this.byteLength = byteLength;
+			this.ignoreLeftPadding = ignoreLeftPadding;
+			this.endingByte = endingByte;
+			this.isLittleEndian = isLittleEndian;
+			this.multiplierLookupIndex = multiplierLookupIndex;
+			this.startingBit = startingBit;
+			this.intendedNumberOfBits = intendedNumberOfBits;
+			this.plugin = plugin;
+
+			// The updated-bit location starts from table defaults until SetUpdatedIndicationBit
+			// changes it.
+			totalBits = IntConstants.Get(768);
+			updatedBitByteIndex = IntConstants.Get(772);
+			updatedBitIndex = IntConstants.Get(776);
+			updatedBitMask = (byte)IntConstants.Get(780);
+			int bitPosition = this.intendedNumberOfBits;
+
+			// The sign bit is kept only as a mask. Unlike PendantField, no clear mask is derived.
+			if (isLittleEndian) {
+				signByteIndex = bitPosition / IntConstants.Get(784);
+				signBitIndex = bitPosition % IntConstants.Get(788);
+				signMask = (byte)(IntConstants.Get(792) << (signBitIndex & IntConstants.Get(796)));
+				totalBits += IntConstants.Get(800);
+				bitPosition += IntConstants.Get(804);
+			}
+
+			// The dot part is laid out only for the selected slider type.
+			if ((byte)endingByte == IntConstants.Get(808)) {
+				dotByteIndex = bitPosition / IntConstants.Get(812);
+				dotBitIndex = bitPosition % IntConstants.Get(816);
+				// Rounds up in the same way as the field layout, to count every byte the dot bits
+				// touch.
+				dotByteCount = (dotBitIndex + multiplierLookupIndex) / IntConstants.Get(820);
+				if ((dotBitIndex + multiplierLookupIndex) % IntConstants.Get(824) != 0) {
+					dotByteCount += IntConstants.Get(828);
+				}
+				dotMasks = ByteArrayFactory.Create(dotByteCount);
+				if (ByteArrayInfo.Length(dotMasks) == IntConstants.Get(832)) {
+					dotMasks[IntConstants.Get(836)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
+				} else if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(840)) {
+					dotMasks[IntConstants.Get(844)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(848) - dotBitIndex);
+					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex) % IntConstants.Get(860));
+					if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(864)) {
+						for (int i = IntConstants.Get(868); i < ByteArrayInfo.Length(dotMasks) - IntConstants.Get(880); i += IntConstants.Get(876)) {
+							dotMasks[i] = (byte)IntConstants.Get(872);
+						}
+					}
+				}
+
+				// Each byte's offset is the previous offset plus the bit count of the previous
+				// byte's mask, giving where that byte's bits sit within the assembled value.
+				dotShift = dotBitIndex % IntConstants.Get(884);
+				// dotBitOffsets has one entry per dot byte, so it has the same length as dotMasks.
+				dotBitOffsets = IntArrayFactory.Create(dotByteCount);
+				dotBitOffsets[IntConstants.Get(888)] = IntConstants.Get(892);
+				if (IntArrayInfo.Length(dotBitOffsets) > IntConstants.Get(896)) {
+					for (int i = IntConstants.Get(900); i < IntArrayInfo.Length(dotBitOffsets); i += IntConstants.Get(912)) {
+						dotBitOffsets[i] = BitHelper.Mask(dotMasks[i - IntConstants.Get(904)]) + dotBitOffsets[i - IntConstants.Get(908)];
+					}
+				}
+
+				// Advances past the dot bits so the number part follows them.
+				totalBits += multiplierLookupIndex;
+				bitPosition += multiplierLookupIndex;
+			}
+
+			// The number part repeats the dot computation, with startingBit as its width.
+			numberByteIndex = bitPosition / IntConstants.Get(916);
+			numberBitIndex = bitPosition % IntConstants.Get(920);
+			numberByteCount = (numberBitIndex + startingBit) / IntConstants.Get(924);
+			if ((numberBitIndex + startingBit) % IntConstants.Get(928) != 0) {
+				numberByteCount += IntConstants.Get(932);
+			}
+			// Unlike PendantField, these masks are not inverted, because the offset pass counts
+			// their set bits directly.
+			numberMasks = ByteArrayFactory.Create(numberByteCount);
+			if (ByteArrayInfo.Length(numberMasks) == IntConstants.Get(936)) {
+				numberMasks[IntConstants.Get(940)] = BitHelper.Mask(numberBitIndex, startingBit);
+			} else if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(944)) {
+				numberMasks[IntConstants.Get(948)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(952) - numberBitIndex);
+				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit) % IntConstants.Get(964));
+				if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(968)) {
+					for (int i = IntConstants.Get(972); i < ByteArrayInfo.Length(numberMasks) - IntConstants.Get(984); i += IntConstants.Get(980)) {
+						numberMasks[i] = (byte)IntConstants.Get(976);
+					}
+				}
+			}
+
+			numberShift = numberBitIndex % IntConstants.Get(988);
+			// Accumulates per-byte bit offsets for the number, in the same way as for the dot
+			// bits.
+			numberBitOffsets = IntArrayFactory.Create(numberByteCount);
+			numberBitOffsets[IntConstants.Get(992)] = IntConstants.Get(996);
+			if (IntArrayInfo.Length(numberBitOffsets) > IntConstants.Get(1000)) {
+				for (int i = IntConstants.Get(1004); i < IntArrayInfo.Length(numberBitOffsets); i += IntConstants.Get(1016)) {
+					numberBitOffsets[i] = BitHelper.Mask(numberMasks[i - IntConstants.Get(1008)]) + numberBitOffsets[i - IntConstants.Get(1012)];
+				}
+			}
+
+			totalBits += startingBit;
+			bitPosition += startingBit;
+		}
+		static PendantSlider() {
+			StaticFlag = (IntConstants.Get(1020) != 0);
+			StaticNumber = IntConstants.Get(1024);
+			StaticByte = (byte)IntConstants.Get(1028);
+		}
+	}
+}
