@@ -7,6 +7,22 @@ namespace VirtualPendant
 public class BitHelper {
 		public BitHelper() {
 		}
+
+		/// <summary>
+		/// A byte with count bits set from bit start.
+		/// </summary>
+		public static byte Mask(int start, int count) => (byte)(((1 << count) - 1) << start);
+
+		/// <summary>
+		/// How many bits of the mask are set.
+		/// </summary>
+		public static int Mask(byte mask) {
+			int count = 0;
+			for (; mask != 0; mask &= (byte)(mask - 1)) {
+				count++;
+			}
+			return count;
+		}
 	}
 
 	/// <summary>

@@ -22,5 +22,7 @@ internal class IntConstants {
 				Data = ResourceDecoder.Decode(97L, manifestResourceStream);
 			}
 		}
+
+		internal static int Get(int offset) => BitConverter.ToInt32(Data, offset);
 	}
 }

@@ -15,12 +15,12 @@ public class PendantButton {
 		/// <summary>
 		/// Marks a pressed code that has not been assigned.
 		/// </summary>
-		private const int UnsetPressedCode = -100;
+		public const int UnsetPressedCode = -100;
 
 		/// <summary>
 		/// Marks a released code that has not been assigned.
 		/// </summary>
-		private const int UnsetReleasedCode = -101;
+		public const int UnsetReleasedCode = -101;
 
 		private UCCNCplugin plugin;
 
@@ -103,6 +103,50 @@ public class PendantButton {
 			StaticFlag = (IntConstants.Get(168) != 0);
 			StaticNumber = IntConstants.Get(172);
 			StaticByte = (byte)IntConstants.Get(176);
+		}
+
+		public void SetCommunicator(Communicator communicator) {
+			this.communicator = communicator;
+		}
+
+		public string GetName() {
+			return name;
+		}
+
+		public int GetPressedCode() {
+			return pressedCode;
+		}
+
+		public int GetReleasedCode() {
+			return releasedCode;
+		}
+
+		public void SetPressedCode(int pressedCode) {
+			this.pressedCode = pressedCode;
+		}
+
+		public void SetReleasedCode(int releasedCode) {
+			this.releasedCode = releasedCode;
+		}
+
+		/// <summary>
+		/// Button bits come in the frame whose front byte is StaticByte, the client's C2H frame.
+		/// </summary>
+		public static bool HasButtonData(byte[] feedback) {
+			return feedback[0] == StaticByte;
+		}
+
+		/// <summary>
+		/// A set pressed or released bit makes the host run that code; an unset code runs nothing.
+		/// </summary>
+		public void ProcessMessage() {
+			byte[] feedback = communicator.DeviceFeedback;
+			if ((feedback[pressedByteIndex] & pressedMask) != 0 && pressedCode != UnsetPressedCode) {
+				plugin.UC.Callbutton(pressedCode);
+			}
+			if ((feedback[releasedByteIndex] & releasedMask) != 0 && releasedCode != UnsetReleasedCode) {
+				plugin.UC.Callbutton(releasedCode);
+			}
 		}
 	}
 }

@@ -85,13 +85,13 @@ public class PendantField {
 				}
 				dotMasks = ByteArrayFactory.Create(dotByteCount);
 				// When the bits fit in one byte, a single mask covers them. When they span several
-				// bytes, the first and last bytes get partial masks and the bytes between get full
-				// masks.
+				// bytes, the first and last bytes get the bits they hold (all eight where the bits end
+				// on a byte boundary) and the bytes between get full masks.
 				if (ByteArrayInfo.Length(dotMasks) == IntConstants.Get(468)) {
 					dotMasks[IntConstants.Get(472)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
 				} else if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(476)) {
 					dotMasks[IntConstants.Get(480)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(484) - dotBitIndex);
-					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + multiplierLookupIndex) % IntConstants.Get(496));
+					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(496) + 1);
 					if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(500)) {
 						for (int i = IntConstants.Get(504); i < ByteArrayInfo.Length(dotMasks) - IntConstants.Get(516); i += IntConstants.Get(512)) {
 							dotMasks[i] = (byte)IntConstants.Get(508);
@@ -123,7 +123,7 @@ public class PendantField {
 				numberMasks[IntConstants.Get(552)] = BitHelper.Mask(numberBitIndex, startingBit);
 			} else if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(556)) {
 				numberMasks[IntConstants.Get(560)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(564) - numberBitIndex);
-				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + startingBit) % IntConstants.Get(576));
+				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + startingBit - 1) % IntConstants.Get(576) + 1);
 				if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(580)) {
 					for (int i = IntConstants.Get(584); i < ByteArrayInfo.Length(numberMasks) - IntConstants.Get(596); i += IntConstants.Get(592)) {
 						numberMasks[i] = (byte)IntConstants.Get(588);
@@ -143,6 +143,50 @@ public class PendantField {
 			StaticFlag = (IntConstants.Get(608) != 0);
 			StaticNumber = IntConstants.Get(612);
 			StaticByte = (byte)IntConstants.Get(616);
+		}
+
+		public void SetCommunicator(Communicator communicator) {
+			this.communicator = communicator;
+		}
+
+		/// <summary>
+		/// Reads the host's field text; a changed text is written and the message marked updated.
+		/// </summary>
+		public void Refresh() {
+			string text = plugin.UC.Getfield(ignoreLeftPadding, byteLength);
+			if (!TextCompare.Equal(text, displayText)) {
+				displayText = text;
+				UpdateValue();
+				plugin.SetMessageUpdated(true);
+			}
+		}
+
+		/// <summary>
+		/// Writes the sign bit, how many decimals into the dot bits and the digits without the dot
+		/// into the number bits, leaving every other bit of the message as it was.
+		/// </summary>
+		public void UpdateValue() {
+			byte[] message = communicator.HostMessage;
+			string text = displayText.Trim();
+			int dot = text.IndexOf('.');
+			long.TryParse(text.Replace(".", "").TrimStart('-', '+'), out long number);
+			if (isLittleEndian) {
+				message[signByteIndex] = (byte)(message[signByteIndex] & signClearMask | (text.StartsWith("-") ? signMask : 0));
+			}
+			if (endingByte == FieldType.Double) {
+				WriteBits(message, dotByteIndex, dotBitIndex, dotMasks, dot < 0 ? 0 : text.Length - dot - 1);
+			}
+			WriteBits(message, numberByteIndex, numberBitIndex, numberMasks, number);
+		}
+
+		/// <summary>
+		/// Writes the value's low bits first, from bitIndex on, through the inverted masks.
+		/// </summary>
+		private static void WriteBits(byte[] message, int byteIndex, int bitIndex, byte[] clearMasks, long value) {
+			value <<= bitIndex;
+			for (int i = 0; i < clearMasks.Length; i++) {
+				message[byteIndex + i] = (byte)(message[byteIndex + i] & clearMasks[i] | (byte)(value >> 8 * i) & ~clearMasks[i]);
+			}
 		}
 	}
 }

@@ -36,5 +36,38 @@ public class PendantLed {
 			StaticNumber = IntConstants.Get(3760);
 			StaticByte = (byte)IntConstants.Get(3764);
 		}
+
+		public void SetCommunicator(Communicator communicator) {
+			this.communicator = communicator;
+		}
+
+		public string GetName() {
+			return name;
+		}
+
+		public int GetCode() {
+			return code;
+		}
+
+		public void SetCode(int code) {
+			this.code = code;
+		}
+
+		/// <summary>
+		/// Reads the host's LED; a changed state is written and the message marked updated.
+		/// </summary>
+		public void Refresh() {
+			bool newState = plugin.UC.GetLED(code);
+			if (newState != state) {
+				state = newState;
+				UpdateValue();
+				plugin.SetMessageUpdated(true);
+			}
+		}
+
+		public void UpdateValue() {
+			byte[] message = communicator.HostMessage;
+			message[byteIndex] = (byte)(state ? message[byteIndex] | mask : message[byteIndex] & ~mask);
+		}
 	}
 }

@@ -93,7 +93,7 @@ public class PendantSlider {
 					dotMasks[IntConstants.Get(836)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
 				} else if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(840)) {
 					dotMasks[IntConstants.Get(844)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(848) - dotBitIndex);
-					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex) % IntConstants.Get(860));
+					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(860) + 1);
 					if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(864)) {
 						for (int i = IntConstants.Get(868); i < ByteArrayInfo.Length(dotMasks) - IntConstants.Get(880); i += IntConstants.Get(876)) {
 							dotMasks[i] = (byte)IntConstants.Get(872);
@@ -132,7 +132,7 @@ public class PendantSlider {
 				numberMasks[IntConstants.Get(940)] = BitHelper.Mask(numberBitIndex, startingBit);
 			} else if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(944)) {
 				numberMasks[IntConstants.Get(948)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(952) - numberBitIndex);
-				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit) % IntConstants.Get(964));
+				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit - 1) % IntConstants.Get(964) + 1);
 				if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(968)) {
 					for (int i = IntConstants.Get(972); i < ByteArrayInfo.Length(numberMasks) - IntConstants.Get(984); i += IntConstants.Get(980)) {
 						numberMasks[i] = (byte)IntConstants.Get(976);
@@ -158,6 +158,55 @@ public class PendantSlider {
 			StaticFlag = (IntConstants.Get(1020) != 0);
 			StaticNumber = IntConstants.Get(1024);
 			StaticByte = (byte)IntConstants.Get(1028);
+		}
+
+		public void SetCommunicator(Communicator communicator) {
+			this.communicator = communicator;
+		}
+
+		public int GetIndex() {
+			return port;
+		}
+
+		public void SetUpdatedIndicationBit(int bit) {
+			updatedBitByteIndex = bit / 8;
+			updatedBitIndex = bit % 8;
+			updatedBitMask = (byte)(1 << updatedBitIndex);
+		}
+
+		/// <summary>
+		/// Slider bits come in the frame whose front byte is StaticByte, the client's C2H_UPDATE frame.
+		/// </summary>
+		public static bool HasSliderData(byte[] feedback) {
+			return feedback[0] == StaticByte;
+		}
+
+		/// <summary>
+		/// When the slider's updated bit is set, its sign, dot and number bits give the value that the
+		/// host's field takes.
+		/// </summary>
+		public void ProcessMessage() {
+			byte[] feedback = communicator.DeviceFeedback;
+			if ((feedback[updatedBitByteIndex] & updatedBitMask) == 0) {
+				return;
+			}
+			double value = ReadBits(feedback, numberByteIndex, numberShift, numberMasks, numberBitOffsets);
+			if (endingByte == SliderType.Double) {
+				value /= Math.Pow(10, ReadBits(feedback, dotByteIndex, dotShift, dotMasks, dotBitOffsets));
+			}
+			if (isLittleEndian && (feedback[signByteIndex] & signMask) != 0) {
+				value = -value;
+			}
+			plugin.UC.Setfield(ignoreLeftPadding, value, byteLength);
+			plugin.UC.Validatefield(ignoreLeftPadding, byteLength);
+		}
+
+		private static long ReadBits(byte[] message, int byteIndex, int shift, byte[] masks, int[] bitOffsets) {
+			long value = 0;
+			for (int i = 0; i < masks.Length; i++) {
+				value |= (long)((message[byteIndex + i] & masks[i]) >> (i == 0 ? shift : 0)) << bitOffsets[i];
+			}
+			return value;
 		}
 	}
 }

@@ -27,5 +27,14 @@ internal class ResourceDecoder {
 			outputStream = new MemoryStream(0);
 			syncRoot = new object();
 		}
+
+		/// <summary>
+		/// Returns the stream's bytes as they are, an empty array for a missing stream.
+		/// </summary>
+		internal static byte[] Decode(long key, Stream stream) {
+			MemoryStream bytes = new MemoryStream();
+			stream?.CopyTo(bytes);
+			return bytes.ToArray();
+		}
 	}
 }

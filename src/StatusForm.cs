@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 using Plugininterface;
 using Plugins;
@@ -43,6 +45,78 @@ public partial class StatusForm : Form {
 				}
 			}
 			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent() {
+			DongleLabel = new Label();
+			ClientLabel = new Label();
+			DebugLabel = new Label();
+			SuspendLayout();
+			DongleLabel.AutoSize = true;
+			DongleLabel.Location = new Point(12, 12);
+			DongleLabel.Name = "DongleLabel";
+			ClientLabel.AutoSize = true;
+			ClientLabel.Location = new Point(12, 37);
+			ClientLabel.Name = "ClientLabel";
+			DebugLabel.AutoSize = true;
+			DebugLabel.Location = new Point(12, 62);
+			DebugLabel.Name = "DebugLabel";
+			AutoScaleMode = AutoScaleMode.Font;
+			ClientSize = new Size(320, 90);
+			Controls.Add(DongleLabel);
+			Controls.Add(ClientLabel);
+			Controls.Add(DebugLabel);
+			FormBorderStyle = FormBorderStyle.FixedToolWindow;
+			Name = "StatusForm";
+			ResumeLayout(false);
+			PerformLayout();
+		}
+
+		private void LabelInitialization() {
+			DongleLabel.Text = UsbNotConnectedText;
+			ClientLabel.Text = MobileNotConnectedText;
+			DebugLabel.Visible = ShowDebugMessages;
+			initialized = true;
+		}
+
+		/// <summary>
+		/// Called from the host's cycle and from the communicator's reading thread, so the label is
+		/// changed on the window's own thread, and only when the state or the address changed.
+		/// </summary>
+		public void SetDongleStatus(bool status, string address) {
+			if (InvokeRequired) {
+				BeginInvoke(new Action<bool, string>(SetDongleStatus), status, address);
+				return;
+			}
+			string text = !status ? UsbNotConnectedText : address == null ? UsbConnectedText : UsbConnectedText + " (" + address + ")";
+			statusChanged = !initialized || status != usbStatus || !TextCompare.Equal(DongleLabel.Text, text);
+			if (statusChanged) {
+				usbStatus = status;
+				DongleLabel.Text = text;
+			}
+		}
+
+		public void SetClientStatus(bool status) {
+			if (InvokeRequired) {
+				BeginInvoke(new Action<bool>(SetClientStatus), status);
+				return;
+			}
+			statusChanged = !initialized || status != mobileStatus;
+			if (statusChanged) {
+				mobileStatus = status;
+				ClientLabel.Text = status ? MobileConnectedText : MobileNotConnectedText;
+			}
+		}
+
+		public void ShowDebugMessage(string message) {
+			if (!ShowDebugMessages) {
+				return;
+			}
+			if (InvokeRequired) {
+				BeginInvoke(new Action<string>(ShowDebugMessage), message);
+				return;
+			}
+			DebugLabel.Text = message;
 		}
 	}
 }

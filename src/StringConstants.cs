@@ -19,5 +19,10 @@ internal class StringConstants {
 				Data = ResourceDecoder.Decode(97L, manifestResourceStream);
 			}
 		}
+
+		/// <summary>
+		/// No string table ships with the plug-in, so every hidden text is empty.
+		/// </summary>
+		internal static string Get(int offset) => string.Empty;
 	}
 }

@@ -86,6 +86,10 @@ namespace Plugins
 
             SetMessageUpdated(IntConstants.Get(3952) != 0);
 
+            // The status form is created before the configuration, so that the configuration's
+            // warnings reach the user.
+            MainForm = new StatusForm(this);
+
             config = new Configuration(this);
             communicator = new Communicator(config.DeviceName, config.HostID, config.DeviceFeedbackLength, config.DongleStatusLength, this, config);
 
@@ -114,9 +118,6 @@ namespace Plugins
                     enumerator.Current.SetCommunicator(communicator);
                 }
             }
-
-            // The status form is created last, after the item lists are wired to the communicator.
-            MainForm = new StatusForm(this);
         }
 
         public Entry.Pluginproperties Getproperties_event(Entry.Pluginproperties Properties) {
