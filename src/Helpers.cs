@@ -43,7 +43,7 @@ namespace VirtualPendant
 	/// <summary>
 	/// The communicator's HostMessage, which the loop sends when it is marked updated.
 	/// </summary>
-	public static class PendingMessage {
-		public static byte[] Data;
+	internal static class PendingMessage {
+		internal static byte[] Data;
 	}
 }

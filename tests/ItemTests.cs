@@ -44,7 +44,7 @@ namespace Tests
             // C2H_UPDATE frame: XPosition slider sign bit 18, decimals 19-21, number 22-41, updated bit 43.
             ulong frame = 0xA5 | 1UL << 18 | 3UL << 19 | 12345UL << 22 | 1UL << 43 | 0xA6UL << 56;
 
-            string output = HostOutput(console => PluginTests.Client(plugin, BitConverter.GetBytes(frame)));
+            string output = HostOutput(console => Client(plugin, BitConverter.GetBytes(frame)));
 
             Assert.Equal("Setfield AS3 226 -12.345\nValidatefield AS3 226\n", output.Replace("\r", ""));
         }
@@ -52,7 +52,7 @@ namespace Tests
         [Fact]
         public void ButtonBitsRunTheirCodesAndUnsetCodesRunNothing() {
             // F1 released (bit 9), F3 pressed with the unset code (bit 12), cycle start pressed (bit 16).
-            string output = HostOutput(console => PluginTests.Client(plugin, new byte[] { 0xA3, 0x12, 0x01, 0, 0, 0, 0, 0xA4 }));
+            string output = HostOutput(console => Client(plugin, new byte[] { 0xA3, 0x12, 0x01, 0, 0, 0, 0, 0xA4 }));
 
             Assert.Equal("Callbutton 101\nCallbutton 128\n", output.Replace("\r", ""));
         }

@@ -62,6 +62,14 @@ namespace Tests
             return closed;
         }
 
+        /// <summary>
+        /// A frame from the client, as the communicator hands it on.
+        /// </summary>
+        public static void Client(UCCNCplugin plugin, byte[] frame) {
+            frame.CopyTo(Private<Communicator>(plugin, "communicator").DeviceFeedback, 0);
+            plugin.MessageReceivedFromClient();
+        }
+
         public static void WaitFor(Func<bool> condition) {
             for (int i = 0; i < 100 && !condition(); i++) {
                 Application.DoEvents();

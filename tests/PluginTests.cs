@@ -74,10 +74,5 @@ namespace Tests
             Assert.Equal("", returned);
             plugin.Shutdown_event();
         }
-
-        internal static void Client(UCCNCplugin plugin, byte[] frame) {
-            frame.CopyTo(Private<VirtualPendant.Communicator>(plugin, "communicator").DeviceFeedback, 0);
-            plugin.MessageReceivedFromClient();
-        }
     }
 }
