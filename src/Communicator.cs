@@ -43,8 +43,6 @@ public partial class Communicator {
 		private const string PortNameValue = "PortName";
 
 		private bool clientConnected;
-
-		private Thread readThread;
 		/// <summary>
 		/// Holds the serial link to the dongle and the buffers for feedback, dongle status and the
 		/// outgoing host message.
@@ -87,8 +85,7 @@ public partial class Communicator {
 			PendingMessage.Data = HostMessage;
 			serialPort = new SerialPort { BaudRate = BaudRate, ReadTimeout = ReadTimeout };
 			if (startReading) {
-				readThread = new Thread(ReadLoop) { IsBackground = true };
-				readThread.Start();
+				new Thread(ReadLoop) { IsBackground = true }.Start();
 			}
 		}
 
