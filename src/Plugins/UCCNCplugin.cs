@@ -128,8 +128,9 @@ namespace Plugins
         }
 
         public void Configure_event() {
-            ConfigurationForm configurationForm = new ConfigurationForm(this);
-            DialogResult dialogResult = configurationForm.ShowDialog();
+            using (ConfigurationForm configurationForm = new ConfigurationForm(this)) {
+                DialogResult dialogResult = configurationForm.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -249,7 +250,8 @@ namespace Plugins
                         }
                     }
                 }
-            } catch (Exception) {
+            } catch (Exception exception) {
+                DebugMessage(exception.Message);
             }
 
             LoopBusy = IntConstants.Get(4052) != 0;
