@@ -58,15 +58,15 @@ public partial class Communicator {
 			this.dongleStatusLength = dongleStatusLength;
 
 			// HostMessage is sized from dongleStatusLength, not from a separate message length.
-			DeviceFeedback = ByteArrayFactory.Create(deviceFeedbackLength);
-			DongleStatus = ByteArrayFactory.Create(dongleStatusLength);
-			HostMessage = ByteArrayFactory.Create(dongleStatusLength);
+			DeviceFeedback = new byte[deviceFeedbackLength];
+			DongleStatus = new byte[dongleStatusLength];
+			HostMessage = new byte[dongleStatusLength];
 
 			// Zeroes the message before the reserved bytes are stamped at its front and back, so
 			// only those framing bytes are non-zero.
-			Array.Clear(HostMessage, IntConstants.Get(1236), ByteArrayInfo.Length(HostMessage));
+			Array.Clear(HostMessage, IntConstants.Get(1236), HostMessage.Length);
 			HostMessage[IntConstants.Get(1240)] = config.H2DReservedFront;
-			HostMessage[ByteArrayInfo.Length(HostMessage) - IntConstants.Get(1244)] = config.H2DReservedBack;
+			HostMessage[HostMessage.Length - IntConstants.Get(1244)] = config.H2DReservedBack;
 
 			// Initialize runs before TryConnect, so the port is set up before the first connection
 			// attempt.
@@ -82,7 +82,6 @@ public partial class Communicator {
 		/// DataReceived, so the reading runs on a thread of its own.
 		/// </summary>
 		private void Initialize(bool startReading) {
-			PendingMessage.Data = HostMessage;
 			serialPort = new SerialPort { BaudRate = BaudRate, ReadTimeout = ReadTimeout };
 			if (startReading) {
 				new Thread(ReadLoop) { IsBackground = true }.Start();
@@ -126,13 +125,13 @@ public partial class Communicator {
 			}
 			byte[] frame = data;
 			if (isRequest) {
-				frame = ByteArrayFactory.Create(ByteArrayInfo.Length(data) + 2);
+				frame = new byte[data.Length + 2];
 				frame[0] = config.H2DReservedFront;
 				data.CopyTo(frame, 1);
-				frame[ByteArrayInfo.Length(frame) - 1] = config.H2DReservedBack;
+				frame[frame.Length - 1] = config.H2DReservedBack;
 			}
 			try {
-				serialPort.Write(frame, 0, ByteArrayInfo.Length(frame));
+				serialPort.Write(frame, 0, frame.Length);
 				plugin.DebugMessage("Sent " + BitConverter.ToString(frame));
 			} catch (Exception) {
 				Disconnect();
@@ -166,11 +165,11 @@ public partial class Communicator {
 
 		private bool ReadFrame(byte[] frame, byte front, byte back) {
 			frame[0] = front;
-			for (int i = 1; i < ByteArrayInfo.Length(frame); i++) {
+			for (int i = 1; i < frame.Length; i++) {
 				frame[i] = (byte)serialPort.ReadByte();
 			}
 			plugin.DebugMessage("Received " + BitConverter.ToString(frame));
-			return frame[ByteArrayInfo.Length(frame) - 1] == back;
+			return frame[frame.Length - 1] == back;
 		}
 
 		/// <summary>
@@ -179,7 +178,7 @@ public partial class Communicator {
 		/// </summary>
 		private void DongleMessageReceived() {
 			if (DongleStatus[1] == config.RequestDongleAddress) {
-				config.DongleAddress = Encoding.ASCII.GetString(DongleStatus, 2, ByteArrayInfo.Length(DongleStatus) - 3).TrimEnd('\0');
+				config.DongleAddress = Encoding.ASCII.GetString(DongleStatus, 2, DongleStatus.Length - 3).TrimEnd('\0');
 				plugin.SetDongleStatusOnForm(true);
 			} else if (DongleStatus[1] == config.RequestClientStatus && DongleStatus[2] == config.ClientConnected) {
 				if (!clientConnected) {

@@ -256,7 +256,7 @@ public partial class Configuration {
 			}
 			PendantButton.StaticByte = C2HReservedFront;
 			PendantSlider.StaticByte = C2HUpdateReservedFront;
-			DongleAddress = NullString.Value;
+			DongleAddress = null;
 		}
 
 		/// <summary>

@@ -83,17 +83,17 @@ public class PendantField {
 				if ((dotBitIndex + multiplierLookupIndex) % IntConstants.Get(460) != 0) {
 					dotByteCount += IntConstants.Get(464);
 				}
-				dotMasks = ByteArrayFactory.Create(dotByteCount);
+				dotMasks = new byte[dotByteCount];
 				// When the bits fit in one byte, a single mask covers them. When they span several
 				// bytes, the first and last bytes get the bits they hold (all eight where the bits end
 				// on a byte boundary) and the bytes between get full masks.
-				if (ByteArrayInfo.Length(dotMasks) == IntConstants.Get(468)) {
+				if (dotMasks.Length == IntConstants.Get(468)) {
 					dotMasks[IntConstants.Get(472)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
-				} else if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(476)) {
+				} else if (dotMasks.Length > IntConstants.Get(476)) {
 					dotMasks[IntConstants.Get(480)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(484) - dotBitIndex);
-					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(496) + 1);
-					if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(500)) {
-						for (int i = IntConstants.Get(504); i < ByteArrayInfo.Length(dotMasks) - IntConstants.Get(516); i += IntConstants.Get(512)) {
+					dotMasks[dotMasks.Length - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(496) + 1);
+					if (dotMasks.Length > IntConstants.Get(500)) {
+						for (int i = IntConstants.Get(504); i < dotMasks.Length - IntConstants.Get(516); i += IntConstants.Get(512)) {
 							dotMasks[i] = (byte)IntConstants.Get(508);
 						}
 					}
@@ -101,7 +101,7 @@ public class PendantField {
 
 				// Every dot mask is inverted, so the stored masks keep the bits outside the dot
 				// range.
-				for (int i = IntConstants.Get(520); i < ByteArrayInfo.Length(dotMasks); i += IntConstants.Get(524)) {
+				for (int i = IntConstants.Get(520); i < dotMasks.Length; i += IntConstants.Get(524)) {
 					dotMasks[i] = (byte)~dotMasks[i];
 				}
 
@@ -118,21 +118,21 @@ public class PendantField {
 			if ((numberBitIndex + startingBit) % IntConstants.Get(540) != 0) {
 				temp += IntConstants.Get(544);
 			}
-			numberMasks = ByteArrayFactory.Create(temp);
-			if (ByteArrayInfo.Length(numberMasks) == IntConstants.Get(548)) {
+			numberMasks = new byte[temp];
+			if (numberMasks.Length == IntConstants.Get(548)) {
 				numberMasks[IntConstants.Get(552)] = BitHelper.Mask(numberBitIndex, startingBit);
-			} else if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(556)) {
+			} else if (numberMasks.Length > IntConstants.Get(556)) {
 				numberMasks[IntConstants.Get(560)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(564) - numberBitIndex);
-				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + startingBit - 1) % IntConstants.Get(576) + 1);
-				if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(580)) {
-					for (int i = IntConstants.Get(584); i < ByteArrayInfo.Length(numberMasks) - IntConstants.Get(596); i += IntConstants.Get(592)) {
+				numberMasks[numberMasks.Length - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + startingBit - 1) % IntConstants.Get(576) + 1);
+				if (numberMasks.Length > IntConstants.Get(580)) {
+					for (int i = IntConstants.Get(584); i < numberMasks.Length - IntConstants.Get(596); i += IntConstants.Get(592)) {
 						numberMasks[i] = (byte)IntConstants.Get(588);
 					}
 				}
 			}
 
 			// Number masks are also stored inverted.
-			for (int i = IntConstants.Get(600); i < ByteArrayInfo.Length(numberMasks); i += IntConstants.Get(604)) {
+			for (int i = IntConstants.Get(600); i < numberMasks.Length; i += IntConstants.Get(604)) {
 				numberMasks[i] = (byte)~numberMasks[i];
 			}
 
@@ -154,7 +154,7 @@ public class PendantField {
 		/// </summary>
 		public void Refresh() {
 			string text = plugin.UC.Getfield(ignoreLeftPadding, byteLength);
-			if (!TextCompare.Equal(text, displayText)) {
+			if (!string.Equals(text, displayText)) {
 				displayText = text;
 				UpdateValue();
 				plugin.SetMessageUpdated(true);

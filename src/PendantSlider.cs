@@ -88,14 +88,14 @@ public class PendantSlider {
 				if ((dotBitIndex + multiplierLookupIndex) % IntConstants.Get(824) != 0) {
 					dotByteCount += IntConstants.Get(828);
 				}
-				dotMasks = ByteArrayFactory.Create(dotByteCount);
-				if (ByteArrayInfo.Length(dotMasks) == IntConstants.Get(832)) {
+				dotMasks = new byte[dotByteCount];
+				if (dotMasks.Length == IntConstants.Get(832)) {
 					dotMasks[IntConstants.Get(836)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
-				} else if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(840)) {
+				} else if (dotMasks.Length > IntConstants.Get(840)) {
 					dotMasks[IntConstants.Get(844)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(848) - dotBitIndex);
-					dotMasks[ByteArrayInfo.Length(dotMasks) - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(860) + 1);
-					if (ByteArrayInfo.Length(dotMasks) > IntConstants.Get(864)) {
-						for (int i = IntConstants.Get(868); i < ByteArrayInfo.Length(dotMasks) - IntConstants.Get(880); i += IntConstants.Get(876)) {
+					dotMasks[dotMasks.Length - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(860) + 1);
+					if (dotMasks.Length > IntConstants.Get(864)) {
+						for (int i = IntConstants.Get(868); i < dotMasks.Length - IntConstants.Get(880); i += IntConstants.Get(876)) {
 							dotMasks[i] = (byte)IntConstants.Get(872);
 						}
 					}
@@ -105,10 +105,10 @@ public class PendantSlider {
 				// byte's mask, giving where that byte's bits sit within the assembled value.
 				dotShift = dotBitIndex % IntConstants.Get(884);
 				// dotBitOffsets has one entry per dot byte, so it has the same length as dotMasks.
-				dotBitOffsets = IntArrayFactory.Create(dotByteCount);
+				dotBitOffsets = new int[dotByteCount];
 				dotBitOffsets[IntConstants.Get(888)] = IntConstants.Get(892);
-				if (IntArrayInfo.Length(dotBitOffsets) > IntConstants.Get(896)) {
-					for (int i = IntConstants.Get(900); i < IntArrayInfo.Length(dotBitOffsets); i += IntConstants.Get(912)) {
+				if (dotBitOffsets.Length > IntConstants.Get(896)) {
+					for (int i = IntConstants.Get(900); i < dotBitOffsets.Length; i += IntConstants.Get(912)) {
 						dotBitOffsets[i] = BitHelper.Mask(dotMasks[i - IntConstants.Get(904)]) + dotBitOffsets[i - IntConstants.Get(908)];
 					}
 				}
@@ -127,14 +127,14 @@ public class PendantSlider {
 			}
 			// Unlike PendantField, these masks are not inverted, because the offset pass counts
 			// their set bits directly.
-			numberMasks = ByteArrayFactory.Create(numberByteCount);
-			if (ByteArrayInfo.Length(numberMasks) == IntConstants.Get(936)) {
+			numberMasks = new byte[numberByteCount];
+			if (numberMasks.Length == IntConstants.Get(936)) {
 				numberMasks[IntConstants.Get(940)] = BitHelper.Mask(numberBitIndex, startingBit);
-			} else if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(944)) {
+			} else if (numberMasks.Length > IntConstants.Get(944)) {
 				numberMasks[IntConstants.Get(948)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(952) - numberBitIndex);
-				numberMasks[ByteArrayInfo.Length(numberMasks) - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit - 1) % IntConstants.Get(964) + 1);
-				if (ByteArrayInfo.Length(numberMasks) > IntConstants.Get(968)) {
-					for (int i = IntConstants.Get(972); i < ByteArrayInfo.Length(numberMasks) - IntConstants.Get(984); i += IntConstants.Get(980)) {
+				numberMasks[numberMasks.Length - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit - 1) % IntConstants.Get(964) + 1);
+				if (numberMasks.Length > IntConstants.Get(968)) {
+					for (int i = IntConstants.Get(972); i < numberMasks.Length - IntConstants.Get(984); i += IntConstants.Get(980)) {
 						numberMasks[i] = (byte)IntConstants.Get(976);
 					}
 				}
@@ -143,10 +143,10 @@ public class PendantSlider {
 			numberShift = numberBitIndex % IntConstants.Get(988);
 			// Accumulates per-byte bit offsets for the number, in the same way as for the dot
 			// bits.
-			numberBitOffsets = IntArrayFactory.Create(numberByteCount);
+			numberBitOffsets = new int[numberByteCount];
 			numberBitOffsets[IntConstants.Get(992)] = IntConstants.Get(996);
-			if (IntArrayInfo.Length(numberBitOffsets) > IntConstants.Get(1000)) {
-				for (int i = IntConstants.Get(1004); i < IntArrayInfo.Length(numberBitOffsets); i += IntConstants.Get(1016)) {
+			if (numberBitOffsets.Length > IntConstants.Get(1000)) {
+				for (int i = IntConstants.Get(1004); i < numberBitOffsets.Length; i += IntConstants.Get(1016)) {
 					numberBitOffsets[i] = BitHelper.Mask(numberMasks[i - IntConstants.Get(1008)]) + numberBitOffsets[i - IntConstants.Get(1012)];
 				}
 			}

@@ -17,8 +17,8 @@ internal class ResourceDecoder {
 
 		private static readonly byte key;
 		static ResourceDecoder() {
-			inputStream = StreamDefaults.Empty;
-			outputStream = StreamDefaults.Empty;
+			inputStream = new MemoryStream(0);
+			outputStream = new MemoryStream(0);
 			maxValue = 2147483647;
 			minValue = -2147483648;
 			// The empty defaults are replaced with fresh streams, so each stream starts at zero

@@ -89,7 +89,7 @@ public partial class StatusForm : Form {
 				return;
 			}
 			string text = !status ? UsbNotConnectedText : address == null ? UsbConnectedText : UsbConnectedText + " (" + address + ")";
-			statusChanged = !initialized || status != usbStatus || !TextCompare.Equal(DongleLabel.Text, text);
+			statusChanged = !initialized || status != usbStatus || !string.Equals(DongleLabel.Text, text);
 			if (statusChanged) {
 				usbStatus = status;
 				DongleLabel.Text = text;

@@ -195,7 +195,7 @@ namespace Plugins
                     SetClientStatusOnForm(IntConstants.Get(3980) != 0);
 
                     // Clearing the address makes it be requested again after reconnecting.
-                    config.DongleAddress = NullString.Value;
+                    config.DongleAddress = null;
 
                     bool connected = communicator.TryConnect();
                 } else {
@@ -203,7 +203,7 @@ namespace Plugins
                     if (config.DongleAddress == null && loopCounter % (ulong)IntConstants.Get(3984) == 0) {
                         Communicator addressTarget = communicator;
                         int addressFlag = IntConstants.Get(3988);
-                        byte[] addressRequest = ByteArrayFactory.Create(IntConstants.Get(3992));
+                        byte[] addressRequest = new byte[IntConstants.Get(3992)];
                         addressRequest[IntConstants.Get(3996)] = config.RequestDongleAddress;
                         addressTarget.SendMessage(addressFlag != 0, addressRequest);
                     }
@@ -227,11 +227,11 @@ namespace Plugins
                         // A pending message takes the place of the periodic status request on this
                         // pass.
                         if (isMessageUpdated) {
-                            communicator.SendMessage(IntConstants.Get(4008) != 0, PendingMessage.Data);
+                            communicator.SendMessage(IntConstants.Get(4008) != 0, communicator.HostMessage);
                         } else if (loopCounter % (ulong)IntConstants.Get(4012) == 0) {
                             Communicator statusTarget = communicator;
                             int statusFlag = IntConstants.Get(4016);
-                            byte[] statusRequest = ByteArrayFactory.Create(IntConstants.Get(4020));
+                            byte[] statusRequest = new byte[IntConstants.Get(4020)];
                             statusRequest[IntConstants.Get(4024)] = config.RequestClientStatus;
                             statusTarget.SendMessage(statusFlag != 0, statusRequest);
                         }
@@ -244,7 +244,7 @@ namespace Plugins
                         if (loopCounter % (ulong)IntConstants.Get(4036) == 0) {
                             Communicator clientTarget = communicator;
                             int clientFlag = IntConstants.Get(4040);
-                            byte[] clientRequest = ByteArrayFactory.Create(IntConstants.Get(4044));
+                            byte[] clientRequest = new byte[IntConstants.Get(4044)];
                             clientRequest[IntConstants.Get(4048)] = config.RequestClientStatus;
                             clientTarget.SendMessage(clientFlag != 0, clientRequest);
                         }
@@ -262,9 +262,9 @@ namespace Plugins
         /// </summary>
         public object Informplugin_event(object Message) {
             if (MainForm != null && !MainForm.IsDisposed) {
-                string text = ObjectText.Get(Message);
+                string text = Message?.ToString();
                 if (text != null) {
-                    string text2 = TextJoin.Concat(StringConstants.Get(3103), text);
+                    string text2 = string.Concat(StringConstants.Get(3103), text);
                     DialogResult dialogResult = MessageBox.Show(MainForm, text2);
                 }
             }
@@ -274,8 +274,8 @@ namespace Plugins
 
         public void Informplugins_event(object Message) {
             if (MainForm != null && !MainForm.IsDisposed) {
-                string text = ObjectText.Get(Message);
-                string text2 = TextJoin.Concat(StringConstants.Get(3275), text);
+                string text = Message?.ToString();
+                string text2 = string.Concat(StringConstants.Get(3275), text);
                 DialogResult dialogResult = MessageBox.Show(MainForm, text2);
             }
         }
@@ -329,7 +329,7 @@ namespace Plugins
             using (var enumerator = buttons.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     PendantButton current = enumerator.Current;
-                    if (TextCompare.Equal(current.GetName(), name)) {
+                    if (string.Equals(current.GetName(), name)) {
                         current.SetPressedCode(pressedCode);
                         current.SetReleasedCode(releasedCode);
                         return;
@@ -354,7 +354,7 @@ namespace Plugins
             using (var enumerator = leds.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     PendantLed current = enumerator.Current;
-                    if (TextCompare.Equal(current.GetName(), name)) {
+                    if (string.Equals(current.GetName(), name)) {
                         current.SetCode(code);
                         return;
                     }
@@ -409,7 +409,7 @@ namespace Plugins
             using (var enumerator = buttons.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     PendantButton current = enumerator.Current;
-                    if (TextCompare.Equal(current.GetName(), buttonName)) {
+                    if (string.Equals(current.GetName(), buttonName)) {
                         return current.GetPressedCode();
                     }
                 }
@@ -422,7 +422,7 @@ namespace Plugins
             using (var enumerator = buttons.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     PendantButton current = enumerator.Current;
-                    if (TextCompare.Equal(current.GetName(), buttonName)) {
+                    if (string.Equals(current.GetName(), buttonName)) {
                         return current.GetReleasedCode();
                     }
                 }
@@ -435,7 +435,7 @@ namespace Plugins
             using (var enumerator = leds.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     PendantLed current = enumerator.Current;
-                    if (TextCompare.Equal(current.GetName(), ledName)) {
+                    if (string.Equals(current.GetName(), ledName)) {
                         return current.GetCode();
                     }
                 }
