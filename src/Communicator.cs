@@ -74,7 +74,7 @@ public partial class Communicator {
 
 			// The connection result is not checked here, because the plugin loop retries while the
 			// dongle is missing.
-			bool connected = TryConnect();
+			TryConnect();
 		}
 
 		/// <summary>

@@ -129,7 +129,7 @@ namespace Plugins
 
         public void Configure_event() {
             using (ConfigurationForm configurationForm = new ConfigurationForm(this)) {
-                DialogResult dialogResult = configurationForm.ShowDialog();
+                configurationForm.ShowDialog();
             }
         }
 
@@ -181,12 +181,10 @@ namespace Plugins
             }
 
             try {
-                UCCNCplugin plugin = this;
                 // The counter wraps back to a base value past its limit. The modulo checks below
                 // use it to spread requests over cycles.
-                ulong counter = loopCounter + (ulong)IntConstants.Get(3964);
-                plugin.loopCounter = counter;
-                if (counter > (uint)IntConstants.Get(3968)) {
+                loopCounter += (ulong)IntConstants.Get(3964);
+                if (loopCounter > (uint)IntConstants.Get(3968)) {
                     loopCounter = (ulong)IntConstants.Get(3972);
                 }
 
@@ -197,15 +195,13 @@ namespace Plugins
                     // Clearing the address makes it be requested again after reconnecting.
                     config.DongleAddress = null;
 
-                    bool connected = communicator.TryConnect();
+                    communicator.TryConnect();
                 } else {
                     // The address is requested only while unknown, and only on every Nth pass.
                     if (config.DongleAddress == null && loopCounter % (ulong)IntConstants.Get(3984) == 0) {
-                        Communicator addressTarget = communicator;
-                        int addressFlag = IntConstants.Get(3988);
                         byte[] addressRequest = new byte[IntConstants.Get(3992)];
                         addressRequest[IntConstants.Get(3996)] = config.RequestDongleAddress;
-                        addressTarget.SendMessage(addressFlag != 0, addressRequest);
+                        communicator.SendMessage(IntConstants.Get(3988) != 0, addressRequest);
                     }
 
                     SetDongleStatusOnForm(IntConstants.Get(4000) != 0);
@@ -229,11 +225,9 @@ namespace Plugins
                         if (isMessageUpdated) {
                             communicator.SendMessage(IntConstants.Get(4008) != 0, communicator.HostMessage);
                         } else if (loopCounter % (ulong)IntConstants.Get(4012) == 0) {
-                            Communicator statusTarget = communicator;
-                            int statusFlag = IntConstants.Get(4016);
                             byte[] statusRequest = new byte[IntConstants.Get(4020)];
                             statusRequest[IntConstants.Get(4024)] = config.RequestClientStatus;
-                            statusTarget.SendMessage(statusFlag != 0, statusRequest);
+                            communicator.SendMessage(IntConstants.Get(4016) != 0, statusRequest);
                         }
 
                         // The flag is reset after each pass in which the client is connected.
@@ -242,11 +236,9 @@ namespace Plugins
                         SetClientStatusOnForm(IntConstants.Get(4032) != 0);
 
                         if (loopCounter % (ulong)IntConstants.Get(4036) == 0) {
-                            Communicator clientTarget = communicator;
-                            int clientFlag = IntConstants.Get(4040);
                             byte[] clientRequest = new byte[IntConstants.Get(4044)];
                             clientRequest[IntConstants.Get(4048)] = config.RequestClientStatus;
-                            clientTarget.SendMessage(clientFlag != 0, clientRequest);
+                            communicator.SendMessage(IntConstants.Get(4040) != 0, clientRequest);
                         }
                     }
                 }
@@ -264,8 +256,7 @@ namespace Plugins
             if (MainForm != null && !MainForm.IsDisposed) {
                 string text = Message?.ToString();
                 if (text != null) {
-                    string text2 = string.Concat(StringConstants.Get(3103), text);
-                    DialogResult dialogResult = MessageBox.Show(MainForm, text2);
+                    MessageBox.Show(MainForm, string.Concat(StringConstants.Get(3103), text));
                 }
             }
 
@@ -275,31 +266,24 @@ namespace Plugins
         public void Informplugins_event(object Message) {
             if (MainForm != null && !MainForm.IsDisposed) {
                 string text = Message?.ToString();
-                string text2 = string.Concat(StringConstants.Get(3275), text);
-                DialogResult dialogResult = MessageBox.Show(MainForm, text2);
+                MessageBox.Show(MainForm, string.Concat(StringConstants.Get(3275), text));
             }
         }
 
         public void Buttonpress_event(int buttonnumber, bool onscreen) {
-            int number;
             if (onscreen) {
-                number = buttonnumber;
                 IntConstants.Get(4056);
             }
         }
 
         public void Textfieldclick_event(int labelnumber, bool Ismainscreen) {
-            int number;
             if (Ismainscreen) {
-                number = labelnumber;
                 IntConstants.Get(4060);
             }
         }
 
         public void Textfieldtexttyped_event(int labelnumber, bool Ismainscreen, string text) {
-            int number;
             if (Ismainscreen) {
-                number = labelnumber;
                 IntConstants.Get(4064);
             }
         }
@@ -450,7 +434,7 @@ namespace Plugins
 
         public void WarnUser(string warningMessage) {
             if (MainForm != null && !MainForm.IsDisposed) {
-                DialogResult dialogResult = MessageBox.Show(MainForm, warningMessage);
+                MessageBox.Show(MainForm, warningMessage);
             }
         }
 
