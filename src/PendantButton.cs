@@ -28,7 +28,7 @@ public class PendantButton {
 
 		private string name;
 
-		private int port;
+		private int index;
 
 		private int pressedCode;
 
@@ -57,11 +57,11 @@ public class PendantButton {
 		/// The pressed bit is laid out before the released bit. The released position is offset by
 		/// the bit count that the pressed bit has already added.
 		/// </summary>
-		public PendantButton(string name, int port, int pressedCode, int releasedCode, int position, bool ackByte,
-		         bool notAckByte, UCCNCplugin plugin) {
+		public PendantButton(string name, int index, int pressedCode, int releasedCode, int position, bool hasPressedBit,
+		         bool hasReleasedBit, UCCNCplugin plugin) {
 			this.plugin = plugin;
 			this.name = name;
-			this.port = port;
+			this.index = index;
 			this.pressedCode = pressedCode;
 			this.releasedCode = releasedCode;
 			this.position = position;
@@ -72,7 +72,7 @@ public class PendantButton {
 
 			// Without the pressed bit, the button keeps no pressed mask, and its pressed code is
 			// overwritten by the constructor.
-			if (ackByte) {
+			if (hasPressedBit) {
 				pressedBitPosition = this.position;
 				bitCount += IntConstants.Get(120);
 				// The byte index and bit-in-byte come from the same bit position, so the mask
@@ -86,7 +86,7 @@ public class PendantButton {
 
 			// Uses bitCount after the pressed branch may have grown it, so the order of these two
 			// blocks sets where the released bit lands.
-			if (notAckByte) {
+			if (hasReleasedBit) {
 				releasedBitPosition = this.position + bitCount;
 				bitCount += IntConstants.Get(144);
 				releasedByteIndex = releasedBitPosition / IntConstants.Get(148);

@@ -19,14 +19,14 @@ public class PendantField {
 		private Communicator communicator;
 		private string displayText = string.Empty;
 		private string name;
-		private int port;
-		private int byteLength;
-		private bool ignoreLeftPadding;
-		private FieldType endingByte;
-		private bool isLittleEndian;
-		private int multiplierLookupIndex;
-		private int startingBit;
-		private int intendedNumberOfBits;
+		private int index;
+		private int code;
+		private bool isAS3;
+		private FieldType type;
+		private bool isSigned;
+		private int bitsForDot;
+		private int bitsForNumber;
+		private int position;
 		private int totalBits;
 		private int signByteIndex;
 		private byte signMask;
@@ -42,27 +42,27 @@ public class PendantField {
 		/// bitPosition moves forward through each part in turn. totalBits grows by the same
 		/// amounts, so the two must stay in step.
 		/// </summary>
-		public PendantField(string name, int port, int byteLength, bool ignoreLeftPadding, FieldType endingByte,
-		         bool isLittleEndian, int multiplierLookupIndex, int startingBit, int intendedNumberOfBits,
+		public PendantField(string name, int index, int code, bool isAS3, FieldType type,
+		         bool isSigned, int bitsForDot, int bitsForNumber, int position,
 		         UCCNCplugin plugin) {
 			this.name = name;
-			this.port = port;
-			this.byteLength = byteLength;
-			this.ignoreLeftPadding = ignoreLeftPadding;
-			this.endingByte = endingByte;
-			this.isLittleEndian = isLittleEndian;
-			this.multiplierLookupIndex = multiplierLookupIndex;
-			this.startingBit = startingBit;
-			this.intendedNumberOfBits = intendedNumberOfBits;
+			this.index = index;
+			this.code = code;
+			this.isAS3 = isAS3;
+			this.type = type;
+			this.isSigned = isSigned;
+			this.bitsForDot = bitsForDot;
+			this.bitsForNumber = bitsForNumber;
+			this.position = position;
 			this.plugin = plugin;
 
 			totalBits = IntConstants.Get(416);
-			int bitPosition = this.intendedNumberOfBits;
+			int bitPosition = this.position;
 
 			int temp, dotByteCount;
-			// The sign part exists only when isLittleEndian is set. signClearMask is the inverse
+			// The sign part exists only when isSigned is set. signClearMask is the inverse
 			// of signMask, so that bit can be cleared.
-			if (isLittleEndian) {
+			if (isSigned) {
 				signByteIndex = bitPosition / IntConstants.Get(420);
 				temp = bitPosition % IntConstants.Get(424);
 				signMask = (byte)(IntConstants.Get(428) << (temp & IntConstants.Get(432)));
@@ -74,13 +74,13 @@ public class PendantField {
 
 			// Dot bits are laid out only for the field type that this constant selects. Otherwise
 			// the number bits follow the sign bit directly.
-			if ((byte)endingByte == IntConstants.Get(444)) {
+			if ((byte)type == IntConstants.Get(444)) {
 				dotByteIndex = bitPosition / IntConstants.Get(448);
 				dotBitIndex = bitPosition % IntConstants.Get(452);
 				// Rounds up to the bytes spanned. For example, a dotBitIndex of 6 plus 4 bits
 				// covers 10 bit slots, which spans 2 bytes.
-				dotByteCount = (dotBitIndex + multiplierLookupIndex) / IntConstants.Get(456);
-				if ((dotBitIndex + multiplierLookupIndex) % IntConstants.Get(460) != 0) {
+				dotByteCount = (dotBitIndex + bitsForDot) / IntConstants.Get(456);
+				if ((dotBitIndex + bitsForDot) % IntConstants.Get(460) != 0) {
 					dotByteCount += IntConstants.Get(464);
 				}
 				dotMasks = new byte[dotByteCount];
@@ -88,10 +88,10 @@ public class PendantField {
 				// bytes, the first and last bytes get the bits they hold (all eight where the bits end
 				// on a byte boundary) and the bytes between get full masks.
 				if (dotMasks.Length == IntConstants.Get(468)) {
-					dotMasks[IntConstants.Get(472)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
+					dotMasks[IntConstants.Get(472)] = BitHelper.Mask(dotBitIndex, bitsForDot);
 				} else if (dotMasks.Length > IntConstants.Get(476)) {
 					dotMasks[IntConstants.Get(480)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(484) - dotBitIndex);
-					dotMasks[dotMasks.Length - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(496) + 1);
+					dotMasks[dotMasks.Length - IntConstants.Get(488)] = BitHelper.Mask(IntConstants.Get(492), (dotBitIndex + bitsForDot - 1) % IntConstants.Get(496) + 1);
 					if (dotMasks.Length > IntConstants.Get(500)) {
 						for (int i = IntConstants.Get(504); i < dotMasks.Length - IntConstants.Get(516); i += IntConstants.Get(512)) {
 							dotMasks[i] = (byte)IntConstants.Get(508);
@@ -106,24 +106,24 @@ public class PendantField {
 				}
 
 				// Advances past the dot bits so the number part starts right after them.
-				totalBits += multiplierLookupIndex;
-				bitPosition += multiplierLookupIndex;
+				totalBits += bitsForDot;
+				bitPosition += bitsForDot;
 			}
 
-			// The number mask is built in the same way as the dot mask, with startingBit as its
+			// The number mask is built in the same way as the dot mask, with bitsForNumber as its
 			// width.
 			numberByteIndex = bitPosition / IntConstants.Get(528);
 			numberBitIndex = bitPosition % IntConstants.Get(532);
-			temp = (numberBitIndex + startingBit) / IntConstants.Get(536);
-			if ((numberBitIndex + startingBit) % IntConstants.Get(540) != 0) {
+			temp = (numberBitIndex + bitsForNumber) / IntConstants.Get(536);
+			if ((numberBitIndex + bitsForNumber) % IntConstants.Get(540) != 0) {
 				temp += IntConstants.Get(544);
 			}
 			numberMasks = new byte[temp];
 			if (numberMasks.Length == IntConstants.Get(548)) {
-				numberMasks[IntConstants.Get(552)] = BitHelper.Mask(numberBitIndex, startingBit);
+				numberMasks[IntConstants.Get(552)] = BitHelper.Mask(numberBitIndex, bitsForNumber);
 			} else if (numberMasks.Length > IntConstants.Get(556)) {
 				numberMasks[IntConstants.Get(560)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(564) - numberBitIndex);
-				numberMasks[numberMasks.Length - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + startingBit - 1) % IntConstants.Get(576) + 1);
+				numberMasks[numberMasks.Length - IntConstants.Get(568)] = BitHelper.Mask(IntConstants.Get(572), (numberBitIndex + bitsForNumber - 1) % IntConstants.Get(576) + 1);
 				if (numberMasks.Length > IntConstants.Get(580)) {
 					for (int i = IntConstants.Get(584); i < numberMasks.Length - IntConstants.Get(596); i += IntConstants.Get(592)) {
 						numberMasks[i] = (byte)IntConstants.Get(588);
@@ -136,8 +136,8 @@ public class PendantField {
 				numberMasks[i] = (byte)~numberMasks[i];
 			}
 
-			totalBits += startingBit;
-			bitPosition += startingBit;
+			totalBits += bitsForNumber;
+			bitPosition += bitsForNumber;
 		}
 		static PendantField() {
 			StaticFlag = (IntConstants.Get(608) != 0);
@@ -153,7 +153,7 @@ public class PendantField {
 		/// Reads the host's field text; a changed text is written and the message marked updated.
 		/// </summary>
 		public void Refresh() {
-			string text = plugin.UC.Getfield(ignoreLeftPadding, byteLength);
+			string text = plugin.UC.Getfield(isAS3, code);
 			if (!string.Equals(text, displayText)) {
 				displayText = text;
 				UpdateValue();
@@ -170,10 +170,10 @@ public class PendantField {
 			string text = displayText.Trim();
 			int dot = text.IndexOf('.');
 			long.TryParse(text.Replace(".", "").TrimStart('-', '+'), out long number);
-			if (isLittleEndian) {
+			if (isSigned) {
 				message[signByteIndex] = (byte)(message[signByteIndex] & signClearMask | (text.StartsWith("-") ? signMask : 0));
 			}
-			if (endingByte == FieldType.Double) {
+			if (type == FieldType.Double) {
 				WriteBits(message, dotByteIndex, dotBitIndex, dotMasks, dot < 0 ? 0 : text.Length - dot - 1);
 			}
 			WriteBits(message, numberByteIndex, numberBitIndex, numberMasks, number);

@@ -12,16 +12,16 @@ public class PendantLed {
 		private Communicator communicator;
 		private bool state;
 		private string name;
-		private int port;
+		private int index;
 		private int code;
 		private int position;
 		private int byteIndex;
 		private int bitIndex;
 		private byte mask;
-		public PendantLed(string name, int port, int pressedCode, int position, UCCNCplugin plugin) {
+		public PendantLed(string name, int index, int code, int position, UCCNCplugin plugin) {
 			this.name = name;
-			this.port = port;
-			code = pressedCode;
+			this.index = index;
+			this.code = code;
 			this.position = position;
 			this.plugin = plugin;
 

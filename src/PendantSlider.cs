@@ -19,14 +19,14 @@ public class PendantSlider {
 		private UCCNCplugin plugin;
 		private Communicator communicator;
 		private string name;
-		private int port;
-		private int byteLength;
-		private bool ignoreLeftPadding;
-		private SliderType endingByte;
-		private bool isLittleEndian;
-		private int multiplierLookupIndex;
-		private int startingBit;
-		private int intendedNumberOfBits;
+		private int index;
+		private int code;
+		private bool isAS3;
+		private SliderType type;
+		private bool isSigned;
+		private int bitsForDot;
+		private int bitsForNumber;
+		private int position;
 		private int totalBits;
 		private int signByteIndex;
 		private int signBitIndex;
@@ -47,18 +47,18 @@ public class PendantSlider {
 		private int updatedBitIndex;
 		private byte updatedBitMask;
 
-		public PendantSlider(string name, int port, int byteLength, bool ignoreLeftPadding, SliderType endingByte,
-		         bool isLittleEndian, int multiplierLookupIndex, int startingBit, int intendedNumberOfBits,
+		public PendantSlider(string name, int index, int code, bool isAS3, SliderType type,
+		         bool isSigned, int bitsForDot, int bitsForNumber, int position,
 		         UCCNCplugin plugin) {
 			this.name = name;
-			this.port = port;
-			this.byteLength = byteLength;
-			this.ignoreLeftPadding = ignoreLeftPadding;
-			this.endingByte = endingByte;
-			this.isLittleEndian = isLittleEndian;
-			this.multiplierLookupIndex = multiplierLookupIndex;
-			this.startingBit = startingBit;
-			this.intendedNumberOfBits = intendedNumberOfBits;
+			this.index = index;
+			this.code = code;
+			this.isAS3 = isAS3;
+			this.type = type;
+			this.isSigned = isSigned;
+			this.bitsForDot = bitsForDot;
+			this.bitsForNumber = bitsForNumber;
+			this.position = position;
 			this.plugin = plugin;
 
 			// The updated-bit location starts from table defaults until SetUpdatedIndicationBit
@@ -67,10 +67,10 @@ public class PendantSlider {
 			updatedBitByteIndex = IntConstants.Get(772);
 			updatedBitIndex = IntConstants.Get(776);
 			updatedBitMask = (byte)IntConstants.Get(780);
-			int bitPosition = this.intendedNumberOfBits;
+			int bitPosition = this.position;
 
 			// The sign bit is kept only as a mask. Unlike PendantField, no clear mask is derived.
-			if (isLittleEndian) {
+			if (isSigned) {
 				signByteIndex = bitPosition / IntConstants.Get(784);
 				signBitIndex = bitPosition % IntConstants.Get(788);
 				signMask = (byte)(IntConstants.Get(792) << (signBitIndex & IntConstants.Get(796)));
@@ -79,21 +79,21 @@ public class PendantSlider {
 			}
 
 			// The dot part is laid out only for the selected slider type.
-			if ((byte)endingByte == IntConstants.Get(808)) {
+			if ((byte)type == IntConstants.Get(808)) {
 				dotByteIndex = bitPosition / IntConstants.Get(812);
 				dotBitIndex = bitPosition % IntConstants.Get(816);
 				// Rounds up in the same way as the field layout, to count every byte the dot bits
 				// touch.
-				dotByteCount = (dotBitIndex + multiplierLookupIndex) / IntConstants.Get(820);
-				if ((dotBitIndex + multiplierLookupIndex) % IntConstants.Get(824) != 0) {
+				dotByteCount = (dotBitIndex + bitsForDot) / IntConstants.Get(820);
+				if ((dotBitIndex + bitsForDot) % IntConstants.Get(824) != 0) {
 					dotByteCount += IntConstants.Get(828);
 				}
 				dotMasks = new byte[dotByteCount];
 				if (dotMasks.Length == IntConstants.Get(832)) {
-					dotMasks[IntConstants.Get(836)] = BitHelper.Mask(dotBitIndex, multiplierLookupIndex);
+					dotMasks[IntConstants.Get(836)] = BitHelper.Mask(dotBitIndex, bitsForDot);
 				} else if (dotMasks.Length > IntConstants.Get(840)) {
 					dotMasks[IntConstants.Get(844)] = BitHelper.Mask(dotBitIndex, IntConstants.Get(848) - dotBitIndex);
-					dotMasks[dotMasks.Length - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + multiplierLookupIndex - 1) % IntConstants.Get(860) + 1);
+					dotMasks[dotMasks.Length - IntConstants.Get(852)] = BitHelper.Mask(IntConstants.Get(856), (dotBitIndex + bitsForDot - 1) % IntConstants.Get(860) + 1);
 					if (dotMasks.Length > IntConstants.Get(864)) {
 						for (int i = IntConstants.Get(868); i < dotMasks.Length - IntConstants.Get(880); i += IntConstants.Get(876)) {
 							dotMasks[i] = (byte)IntConstants.Get(872);
@@ -114,25 +114,25 @@ public class PendantSlider {
 				}
 
 				// Advances past the dot bits so the number part follows them.
-				totalBits += multiplierLookupIndex;
-				bitPosition += multiplierLookupIndex;
+				totalBits += bitsForDot;
+				bitPosition += bitsForDot;
 			}
 
-			// The number part repeats the dot computation, with startingBit as its width.
+			// The number part repeats the dot computation, with bitsForNumber as its width.
 			numberByteIndex = bitPosition / IntConstants.Get(916);
 			numberBitIndex = bitPosition % IntConstants.Get(920);
-			numberByteCount = (numberBitIndex + startingBit) / IntConstants.Get(924);
-			if ((numberBitIndex + startingBit) % IntConstants.Get(928) != 0) {
+			numberByteCount = (numberBitIndex + bitsForNumber) / IntConstants.Get(924);
+			if ((numberBitIndex + bitsForNumber) % IntConstants.Get(928) != 0) {
 				numberByteCount += IntConstants.Get(932);
 			}
 			// Unlike PendantField, these masks are not inverted, because the offset pass counts
 			// their set bits directly.
 			numberMasks = new byte[numberByteCount];
 			if (numberMasks.Length == IntConstants.Get(936)) {
-				numberMasks[IntConstants.Get(940)] = BitHelper.Mask(numberBitIndex, startingBit);
+				numberMasks[IntConstants.Get(940)] = BitHelper.Mask(numberBitIndex, bitsForNumber);
 			} else if (numberMasks.Length > IntConstants.Get(944)) {
 				numberMasks[IntConstants.Get(948)] = BitHelper.Mask(numberBitIndex, IntConstants.Get(952) - numberBitIndex);
-				numberMasks[numberMasks.Length - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + startingBit - 1) % IntConstants.Get(964) + 1);
+				numberMasks[numberMasks.Length - IntConstants.Get(956)] = BitHelper.Mask(IntConstants.Get(960), (numberBitIndex + bitsForNumber - 1) % IntConstants.Get(964) + 1);
 				if (numberMasks.Length > IntConstants.Get(968)) {
 					for (int i = IntConstants.Get(972); i < numberMasks.Length - IntConstants.Get(984); i += IntConstants.Get(980)) {
 						numberMasks[i] = (byte)IntConstants.Get(976);
@@ -151,8 +151,8 @@ public class PendantSlider {
 				}
 			}
 
-			totalBits += startingBit;
-			bitPosition += startingBit;
+			totalBits += bitsForNumber;
+			bitPosition += bitsForNumber;
 		}
 		static PendantSlider() {
 			StaticFlag = (IntConstants.Get(1020) != 0);
@@ -165,7 +165,7 @@ public class PendantSlider {
 		}
 
 		public int GetIndex() {
-			return port;
+			return index;
 		}
 
 		public void SetUpdatedIndicationBit(int bit) {
@@ -191,14 +191,14 @@ public class PendantSlider {
 				return;
 			}
 			double value = ReadBits(feedback, numberByteIndex, numberShift, numberMasks, numberBitOffsets);
-			if (endingByte == SliderType.Double) {
+			if (type == SliderType.Double) {
 				value /= Math.Pow(10, ReadBits(feedback, dotByteIndex, dotShift, dotMasks, dotBitOffsets));
 			}
-			if (isLittleEndian && (feedback[signByteIndex] & signMask) != 0) {
+			if (isSigned && (feedback[signByteIndex] & signMask) != 0) {
 				value = -value;
 			}
-			plugin.UC.Setfield(ignoreLeftPadding, value, byteLength);
-			plugin.UC.Validatefield(ignoreLeftPadding, byteLength);
+			plugin.UC.Setfield(isAS3, value, code);
+			plugin.UC.Validatefield(isAS3, code);
 		}
 
 		private static long ReadBits(byte[] message, int byteIndex, int shift, byte[] masks, int[] bitOffsets) {
