@@ -9,8 +9,8 @@ namespace VirtualPendant
 public partial class Communicator {
 		private UCCNCplugin plugin;
 		private Configuration config;
-		private string name;
-		private string hostID;
+		private string usbVendorId;
+		private string usbProductId;
 
 		private SerialPort serialPort;
 
@@ -47,12 +47,12 @@ public partial class Communicator {
 		/// Holds the serial link to the dongle and the buffers for feedback, dongle status and the
 		/// outgoing host message.
 		/// </summary>
-		public Communicator(string name, string hostID, int deviceFeedbackLength, int dongleStatusLength,
+		public Communicator(string usbVendorId, string usbProductId, int deviceFeedbackLength, int dongleStatusLength,
 		         UCCNCplugin plugin, Configuration config) {
 			this.plugin = plugin;
 			this.config = config;
-			this.name = name;
-			this.hostID = hostID;
+			this.usbVendorId = usbVendorId;
+			this.usbProductId = usbProductId;
 
 			this.deviceFeedbackLength = deviceFeedbackLength;
 			this.dongleStatusLength = dongleStatusLength;
@@ -92,7 +92,7 @@ public partial class Communicator {
 		/// Opens the port that the registry names for the dongle's vendor and product id.
 		/// </summary>
 		public bool TryConnect() {
-			using (RegistryKey device = Registry.LocalMachine.OpenSubKey(string.Format(UsbDeviceKey, name, hostID))) {
+			using (RegistryKey device = Registry.LocalMachine.OpenSubKey(string.Format(UsbDeviceKey, usbVendorId, usbProductId))) {
 				foreach (string instance in device?.GetSubKeyNames() ?? new string[0]) {
 					try {
 						using (RegistryKey parameters = device.OpenSubKey(instance + DeviceParametersKey)) {

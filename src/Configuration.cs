@@ -66,8 +66,8 @@ public partial class Configuration {
 		private const string ClientConnectedKey = "D2H_CLIENT_CONNECTED";
 		private const string ClientDisconnectedKey = "D2H_CLIENT_DISCONNECTED";
 		private UCCNCplugin plugin;
-		public string DeviceName;
-		public string HostID;
+		public string UsbVendorId;
+		public string UsbProductId;
 		public int ConfigurableItems;
 		public byte H2CReservedFront;
 		public byte H2CReservedBack;
@@ -147,8 +147,8 @@ public partial class Configuration {
 			foreach (XElement constant in settings.Elements(ConstantsElement).Elements(ConstantElement)) {
 				string value = (string)constant.Attribute(ValueAttribute);
 				switch ((string)constant.Attribute(NameAttribute)) {
-					case UsbVendorIdKey: DeviceName = value; break;
-					case UsbProductIdKey: HostID = value; break;
+					case UsbVendorIdKey: UsbVendorId = value; break;
+					case UsbProductIdKey: UsbProductId = value; break;
 					case ConfigurableItemsKey: ConfigurableItems = int.Parse(value); break;
 				}
 			}

@@ -78,7 +78,7 @@ namespace Plugins
 
         /// <summary>
         /// Configuration must be built before the Communicator, because the Communicator takes its
-        /// name, lengths and reserved bytes from it. Building the configuration also fills the item
+        /// USB ids, lengths and reserved bytes from it. Building the configuration also fills the item
         /// lists that are wired below.
         /// </summary>
         public void Init_event(Entry UC) {
@@ -91,7 +91,7 @@ namespace Plugins
             MainForm = new StatusForm(this);
 
             config = new Configuration(this);
-            communicator = new Communicator(config.DeviceName, config.HostID, config.DeviceFeedbackLength, config.DongleStatusLength, this, config);
+            communicator = new Communicator(config.UsbVendorId, config.UsbProductId, config.DeviceFeedbackLength, config.DongleStatusLength, this, config);
 
             // Each list is dereferenced without a null check, so every item type must be present
             // in the configuration.
