@@ -16,7 +16,7 @@ public class BitHelper {
 		/// <summary>
 		/// How many bits of the mask are set.
 		/// </summary>
-		public static int Mask(byte mask) {
+		public static int CountBits(byte mask) {
 			int count = 0;
 			for (; mask != 0; mask &= (byte)(mask - 1)) {
 				count++;

@@ -254,8 +254,8 @@ public partial class Configuration {
 			for (int i = 0; i < plugin.GetSlidersCount(); i++) {
 				plugin.SetSliderUpdatedIndicationBit(i, sliderOffset + i);
 			}
-			PendantButton.StaticByte = C2HReservedFront;
-			PendantSlider.StaticByte = C2HUpdateReservedFront;
+			PendantButton.ReservedFront = C2HReservedFront;
+			PendantSlider.ReservedFront = C2HUpdateReservedFront;
 			DongleAddress = null;
 		}
 

@@ -10,7 +10,7 @@ namespace VirtualPendant
 public class PendantButton {
 		public static bool StaticFlag;
 		public static int StaticNumber;
-		public static byte StaticByte;
+		public static byte ReservedFront;
 
 		/// <summary>
 		/// Marks a pressed code that has not been assigned.
@@ -102,7 +102,7 @@ public class PendantButton {
 		static PendantButton() {
 			StaticFlag = (IntConstants.Get(168) != 0);
 			StaticNumber = IntConstants.Get(172);
-			StaticByte = (byte)IntConstants.Get(176);
+			ReservedFront = (byte)IntConstants.Get(176);
 		}
 
 		public void SetCommunicator(Communicator communicator) {
@@ -130,10 +130,10 @@ public class PendantButton {
 		}
 
 		/// <summary>
-		/// Button bits come in the frame whose front byte is StaticByte, the client's C2H frame.
+		/// Button bits come in the frame whose front byte is ReservedFront, the client's C2H frame.
 		/// </summary>
 		public static bool HasButtonData(byte[] feedback) {
-			return feedback[0] == StaticByte;
+			return feedback[0] == ReservedFront;
 		}
 
 		/// <summary>

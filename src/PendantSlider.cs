@@ -10,7 +10,7 @@ namespace VirtualPendant
 public class PendantSlider {
 		public static bool StaticFlag;
 		public static int StaticNumber;
-		public static byte StaticByte;
+		public static byte ReservedFront;
 		public enum SliderType : byte {
 			Int = 0,
 			Double = 1,
@@ -109,7 +109,7 @@ public class PendantSlider {
 				dotBitOffsets[IntConstants.Get(888)] = IntConstants.Get(892);
 				if (dotBitOffsets.Length > IntConstants.Get(896)) {
 					for (int i = IntConstants.Get(900); i < dotBitOffsets.Length; i += IntConstants.Get(912)) {
-						dotBitOffsets[i] = BitHelper.Mask(dotMasks[i - IntConstants.Get(904)]) + dotBitOffsets[i - IntConstants.Get(908)];
+						dotBitOffsets[i] = BitHelper.CountBits(dotMasks[i - IntConstants.Get(904)]) + dotBitOffsets[i - IntConstants.Get(908)];
 					}
 				}
 
@@ -147,7 +147,7 @@ public class PendantSlider {
 			numberBitOffsets[IntConstants.Get(992)] = IntConstants.Get(996);
 			if (numberBitOffsets.Length > IntConstants.Get(1000)) {
 				for (int i = IntConstants.Get(1004); i < numberBitOffsets.Length; i += IntConstants.Get(1016)) {
-					numberBitOffsets[i] = BitHelper.Mask(numberMasks[i - IntConstants.Get(1008)]) + numberBitOffsets[i - IntConstants.Get(1012)];
+					numberBitOffsets[i] = BitHelper.CountBits(numberMasks[i - IntConstants.Get(1008)]) + numberBitOffsets[i - IntConstants.Get(1012)];
 				}
 			}
 
@@ -157,7 +157,7 @@ public class PendantSlider {
 		static PendantSlider() {
 			StaticFlag = (IntConstants.Get(1020) != 0);
 			StaticNumber = IntConstants.Get(1024);
-			StaticByte = (byte)IntConstants.Get(1028);
+			ReservedFront = (byte)IntConstants.Get(1028);
 		}
 
 		public void SetCommunicator(Communicator communicator) {
@@ -175,10 +175,10 @@ public class PendantSlider {
 		}
 
 		/// <summary>
-		/// Slider bits come in the frame whose front byte is StaticByte, the client's C2H_UPDATE frame.
+		/// Slider bits come in the frame whose front byte is ReservedFront, the client's C2H_UPDATE frame.
 		/// </summary>
 		public static bool HasSliderData(byte[] feedback) {
-			return feedback[0] == StaticByte;
+			return feedback[0] == ReservedFront;
 		}
 
 		/// <summary>
