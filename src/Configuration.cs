@@ -124,7 +124,7 @@ public partial class Configuration {
 			// ResetValues and the duplicate check run after both files are read, so they see the
 			// final values.
 			ResetValues();
-			ExaminationForDupplicates();
+			ExaminationForDuplicates();
 		}
 
 		/// <summary>
@@ -262,7 +262,7 @@ public partial class Configuration {
 		/// <summary>
 		/// Only the first item of a name is ever found by name, so a repeated name is told to the user.
 		/// </summary>
-		private void ExaminationForDupplicates() {
+		private void ExaminationForDuplicates() {
 			foreach (List<string> names in new[] { buttonNames, ledNames, fieldNames, sliderNames }) {
 				foreach (string name in names.Where((name, index) => names.IndexOf(name) != index).Distinct()) {
 					plugin.WarnUser("More than one pendant item of a kind is named " + name + "; only the first is used.");
